@@ -1,0 +1,150 @@
+// The host's part of a session: starts the game on the first scene, runs frames and turns the user's
+// actions, one a line, into what Unity would deliver (taps, keys, tilt, touches, physics contacts).
+using System;
+using System.Globalization;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class Session
+{
+	public const float frameTime = 0.02f;
+
+	/// <summary>A fresh start: every object gone, the random seed set, the title scene loaded.</summary>
+	public static void Start()
+	{
+		Scenes.Register();
+		Engine.Reset();
+		UnityEngine.Random.InitState(1);
+		UnityEngine.SceneManagement.SceneManager.LoadScene(0);
+		Engine.Frame(frameTime);
+		Engine.Frame(frameTime);
+	}
+
+	public static void Do(string line)
+	{
+		string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		if(words.Length == 0 || words[0].StartsWith("#"))
+		{
+			return;
+		}
+		int objects = words[0] == "click" || words[0] == "set" ? 1 : 2;
+		GameObject[] named = words.Skip(1).Take(objects).Select(Find).ToArray();
+		string missing = words.Skip(1).Take(objects).FirstOrDefault(w => Find(w) == null);
+		switch(words[0])
+		{
+			case "frames":
+				for(int i = int.Parse(words[1]); i > 0; i--)
+				{
+					Engine.Frame(frameTime);
+				}
+				return;
+			case "key":
+				Input.PressKey(Enum.Parse<KeyCode>(words[1]));
+				return;
+			case "tilt":
+				Input.acceleration = new Vector3(Number(words[1]), 0f, 0f);
+				return;
+			case "touch":
+				Input.SetTouches(words.Skip(1).Select(Number).ToArray());
+				return;
+			case "screen":
+				Screen();
+				return;
+		}
+		if(words.Length < 3 || !new[] { "click", "set", "collide", "enter", "exit" }.Contains(words[0]))
+		{
+			Console.WriteLine("unknown action: " + line);
+		}
+		else if(missing != null)
+		{
+			Console.WriteLine("no object named " + missing);
+		}
+		else if(words[0] == "click")
+		{
+			named[0].SendMessage(words[2], words.Length > 3 ? words[3] : null);
+		}
+		else if(words[0] == "set")
+		{
+			Set(named[0], words[2]);
+		}
+		else if(words[0] == "collide")
+		{
+			named[0].SendMessage("OnCollisionEnter", new Collision(named[1]), SendMessageOptions.DontRequireReceiver);
+			named[1].SendMessage("OnCollisionEnter", new Collision(named[0]), SendMessageOptions.DontRequireReceiver);
+		}
+		else
+		{
+			// The first object moves into (or out of) the second one's trigger.
+			string message = words[0] == "enter" ? "OnTriggerEnter" : "OnTriggerExit";
+			Collider trigger = named[1].GetComponents<Collider>().OrderBy(c => !c.isTrigger).First();
+			named[0].SendMessage(message, trigger, SendMessageOptions.DontRequireReceiver);
+			named[1].SendMessage(message, named[0].GetComponent<Collider>(), SendMessageOptions.DontRequireReceiver);
+		}
+	}
+
+	static GameObject Find(string name)
+	{
+		return Engine.Objects.FirstOrDefault(o => o.name == name);
+	}
+
+	static float Number(string word)
+	{
+		return float.Parse(word, CultureInfo.InvariantCulture);
+	}
+
+	/// <summary>A toggle ("on"/"off") or slider changed by the user, then its On Value Changed.</summary>
+	static void Set(GameObject widget, string value)
+	{
+		Toggle toggle = widget.GetComponent<Toggle>();
+		Slider slider = widget.GetComponent<Slider>();
+		if(toggle != null)
+		{
+			toggle.isOn = value == "on";
+		}
+		else if(slider != null)
+		{
+			slider.value = Number(value);
+		}
+		Action changed;
+		if(Scenes.onValueChanged.TryGetValue((Behaviour)toggle ?? slider, out changed))
+		{
+			changed();
+		}
+	}
+
+	/// <summary>What the screen shows: panels, texts, widgets, and the cars and balls on the road.</summary>
+	static void Screen()
+	{
+		foreach(GameObject o in Engine.Objects)
+		{
+			string name = (o.transform.parent == null ? string.Empty : o.transform.parent.name + ".") + o.name;
+			Text text = o.GetComponent<Text>();
+			if(Scenes.panels.Contains(o))
+			{
+				Console.WriteLine("  panel " + name);
+			}
+			if(text != null && text.text.Length > 0)
+			{
+				Console.WriteLine("  text " + name + ": " + text.text.Replace("\r\n", " "));
+			}
+			if(o.GetComponent<Toggle>() != null)
+			{
+				Console.WriteLine("  toggle " + name + ": " + (o.GetComponent<Toggle>().isOn ? "on" : "off"));
+			}
+			if(o.GetComponent<Slider>() != null)
+			{
+				Console.WriteLine("  slider " + name + ": " + o.GetComponent<Slider>().value.ToString(CultureInfo.InvariantCulture));
+			}
+			if(o.GetComponent<Button>() != null && !o.GetComponent<Button>().interactable)
+			{
+				Console.WriteLine("  button " + name + ": disabled");
+			}
+			if(o.tag == "Player" || o.tag == "Car" || o.tag == "Ball")
+			{
+				bool burning = o.tag == "Ball" && o.transform.Find("fireEffect").gameObject.activeSelf;
+				Console.WriteLine("  " + o.tag.ToLowerInvariant() + " " + o.name + " " + o.transform.position + (burning ? " burning" : string.Empty));
+			}
+		}
+	}
+}
