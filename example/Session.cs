@@ -48,6 +48,9 @@ public static class Session
 			case "touch":
 				Input.SetTouches(words.Skip(1).Select(Number).ToArray());
 				return;
+			case "network":
+				Application.internetReachability = words[1] == "on" ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable;
+				return;
 			case "screen":
 				Screen();
 				return;
