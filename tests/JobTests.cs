@@ -305,10 +305,13 @@ public class JobTests : GameTest
 	[Fact]
 	public void Rate_us_yes_maybe_and_no()
 	{
+		PlayerPrefs.SetString("FIRSTTIMEPLAYED", DateTime.Today.AddDays(-4).ToString());
+		Restart();
 		Run();
 		Do("click UIManager ButtonMaybeRateUs");
 		Assert.True(GameData.GetShowRateUsDialog());
 		Assert.Equal(1, NumPlaysData.instance.numDays);
+		Assert.Equal(DateTime.Today, GameData.GetFirstTimePlayed());
 		Do("click UIManager ButtonYesRateUs");
 		Assert.False(GameData.GetShowRateUsDialog());
 		Assert.Contains("open url: market://details?id=", Log);
