@@ -161,7 +161,9 @@ public class JobTests : GameTest
 	{
 		Run(50);
 		Assert.Equal(0.7f, Player.GetComponent<AudioSource>().pitch, 3);
-		Do("frames 300", "tilt 1", "frames 10");
+		Do("frames 150");
+		Assert.Equal(1f, Player.GetComponent<AudioSource>().pitch, 3);
+		Do("frames 150", "tilt 1", "frames 10");
 		Assert.Equal("130 km/h", Text("textSpeed"));
 		Assert.Equal(1.3f, Player.GetComponent<AudioSource>().pitch, 3);
 		Assert.Equal(0.8f, Player.position.x, 2);
@@ -186,7 +188,7 @@ public class JobTests : GameTest
 	{
 		Run(40);
 		GameObject car = Engine.Objects.Single(o => o.tag == "Car");
-		Assert.Contains(car.transform.position.x, GameController.instance.lanesPositionX);
+		Assert.Equal(GameController.instance.lanesPositionX[car.GetComponent<ObstacleCar>().lane], car.transform.position.x);
 		Assert.InRange(car.transform.position.z - Player.position.z, 120f, 140f);
 
 		Do("click UIManager ButtonPauseClick");
@@ -239,10 +241,18 @@ public class JobTests : GameTest
 		Assert.Contains(car.GetComponent<ObstacleCar>().carId, GameController.instance.carIdsNoActive);
 		Assert.Equal((car.transform.position + new Vector3(0f, 1f, 0f)).ToString(), Find("Explosion(Clone)").transform.position.ToString());
 
-		ball.transform.position = Player.position + new Vector3(0f, 0f, 100f);
-		Do("frames 201");
+		ball.transform.position = Player.position + new Vector3(0f, 0f, 300f);
+		Do("frames 205");
 		Assert.False(ball.activeSelf);
 		Assert.Contains(int.Parse(ball.name.Substring(5)), BallGenerator.instance.ballIdsNoActive);
+
+		while(!ball.activeSelf)
+		{
+			BallGenerator.instance.AddBall(Player.position.z);
+		}
+		Do("frames 1");
+		Assert.True(ball.activeSelf);
+		Assert.False(ball.transform.Find("fireEffect").gameObject.activeSelf);
 	}
 
 	[Fact]
