@@ -146,7 +146,8 @@ public static class Session
 			if(o.tag == "Player" || o.tag == "Car" || o.tag == "Ball")
 			{
 				bool burning = o.tag == "Ball" && o.transform.Find("fireEffect").gameObject.activeSelf;
-				Console.WriteLine("  " + o.tag.ToLowerInvariant() + " " + o.name + " " + o.transform.position + (burning ? " burning" : string.Empty));
+				string engine = o.tag == "Player" ? " engine pitch " + o.GetComponent<AudioSource>().pitch.ToString("F1", CultureInfo.InvariantCulture) : string.Empty;
+				Console.WriteLine("  " + o.tag.ToLowerInvariant() + " " + o.name + " " + o.transform.position + engine + (burning ? " burning" : string.Empty));
 			}
 		}
 	}
