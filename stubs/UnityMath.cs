@@ -19,8 +19,6 @@ namespace UnityEngine
 
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
 
-        public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
-
         public static Vector3 forward { get { return new Vector3(0f, 0f, 1f); } }
 
         public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }

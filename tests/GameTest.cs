@@ -19,7 +19,7 @@ public abstract class GameTest
 		PlayerPrefs.DeleteAll();
 		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		Social.localUser.refuseSignIn = false;
-		Input.acceleration = Vector3.zero;
+		Input.acceleration = new Vector3(0f, 0f, 0f);
 		Input.SetTouches();
 		Restart();
 	}
