@@ -30,7 +30,8 @@ public static class Session
 		}
 		int objects = words[0] == "click" || words[0] == "set" ? 1 : 2;
 		GameObject[] named = words.Skip(1).Take(objects).Select(Find).ToArray();
-		string missing = words.Skip(1).Take(objects).FirstOrDefault(w => Find(w) == null);
+		int unknown = Array.IndexOf(named, null);
+		string missing = unknown < 0 ? null : words[1 + unknown];
 		switch(words[0])
 		{
 			case "frames":
@@ -131,15 +132,18 @@ public static class Session
 			{
 				Console.WriteLine("  text " + name + ": " + text.text.Replace("\r\n", " "));
 			}
-			if(o.GetComponent<Toggle>() != null)
+			Toggle toggle = o.GetComponent<Toggle>();
+			Slider slider = o.GetComponent<Slider>();
+			Button button = o.GetComponent<Button>();
+			if(toggle != null)
 			{
-				Console.WriteLine("  toggle " + name + ": " + (o.GetComponent<Toggle>().isOn ? "on" : "off"));
+				Console.WriteLine("  toggle " + name + ": " + (toggle.isOn ? "on" : "off"));
 			}
-			if(o.GetComponent<Slider>() != null)
+			if(slider != null)
 			{
-				Console.WriteLine("  slider " + name + ": " + o.GetComponent<Slider>().value.ToString(CultureInfo.InvariantCulture));
+				Console.WriteLine("  slider " + name + ": " + slider.value.ToString(CultureInfo.InvariantCulture));
 			}
-			if(o.GetComponent<Button>() != null && !o.GetComponent<Button>().interactable)
+			if(button != null && !button.interactable)
 			{
 				Console.WriteLine("  button " + name + ": disabled");
 			}
