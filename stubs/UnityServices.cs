@@ -56,7 +56,7 @@ namespace UnityEngine
     public static class Application
     {
         public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-        public static string productName = "Road Rush";
+        public static string productName = "Endless traffic racer";
 
         public static void OpenURL(string url) { Debug.Log("open url: " + url); }
 
