@@ -65,6 +65,7 @@ public static class Scenes
 
 	static void Garage()
 	{
+		Text cash = CashLabel();
 		GameObject[] playerCars = PlayerCars();
 		int[] prices = { 0, 1500, 4000 };
 		var carList = new List<CarToBuy>();
@@ -72,19 +73,20 @@ public static class Scenes
 		{
 			carList.Add(Add<CarToBuy>("Shop" + playerCars[i].name, c => { c.objCar = playerCars[i]; c.price = prices[i]; c.unlocked = i == 0; }));
 		}
-		Nest(Add<CarShop>("CarShop", s => s.carList = carList), "objLock", "textPrice");
-		CashDialog();
+		Nest(Add<CarShop>("CarShop", s => { s.carList = carList; s.textCurrentCash = cash; }), "objLock", "textPrice");
+		CashDialog(cash);
 		Add<NavigationManager>("NavigationManager", n => { n.sceneToGoBack = "Title"; n.sceneToGoNext = "Locations"; });
 	}
 
 	static void Locations()
 	{
+		Text cash = CashLabel();
 		int[] prices = { 0, 2000 };
 		for(int i = 0; i < locations.Length; i++)
 		{
-			Nest(Add<LocationToBuy>(locations[i], l => { l.sceneName = locations[i]; l.scenePrice = prices[i]; l.sceneUnlocked = i == 0; }), "objLock", "textPrice");
+			Nest(Add<LocationToBuy>(locations[i], l => { l.sceneName = locations[i]; l.scenePrice = prices[i]; l.sceneUnlocked = i == 0; l.textCurrentCash = cash; }), "objLock", "textPrice");
 		}
-		CashDialog();
+		CashDialog(cash);
 		Add<NavigationManager>("NavigationManager", n => n.sceneToGoBack = "Garage");
 	}
 
@@ -173,9 +175,15 @@ public static class Scenes
 		return car;
 	}
 
-	static void CashDialog()
+	static void CashDialog(Text cash)
 	{
-		Nest(Add<BuyCashDialog>("BuyCashDialog"), "objDialog", "textCashNeeded", "textCashReward", "btnWatchVideo");
+		Nest(Add<BuyCashDialog>("BuyCashDialog", d => d.textCurrentCash = cash), "objDialog", "textCashNeeded", "textCashReward", "btnWatchVideo");
+	}
+
+	/// <summary>The screen's one cash figure, which every cash component of the scene points at.</summary>
+	static Text CashLabel()
+	{
+		return new GameObject("textCurrentCash").AddComponent<Text>();
 	}
 
 	static T Sound<T>(string name) where T : Component, new()

@@ -10,11 +10,13 @@ public static class Session
 {
 	public const float frameTime = 0.02f;
 
-	/// <summary>A fresh start: every object gone, the random seed set, the title scene loaded.</summary>
+	/// <summary>A fresh start: every object gone, ads started anew, the random seed set, the title scene loaded.
+	/// What is saved stays, as on a device.</summary>
 	public static void Start()
 	{
 		Scenes.Register();
 		Engine.Reset();
+		AdsManager.isStarted = false;
 		UnityEngine.Random.InitState(1);
 		UnityEngine.SceneManagement.SceneManager.LoadScene(0);
 		Engine.Frame(frameTime);
@@ -54,6 +56,12 @@ public static class Session
 				return;
 			case "screen":
 				Screen();
+				return;
+			case "relaunch":
+				Start();
+				return;
+			case "saved":
+				PlayerPrefs.SetSaved(words[1], string.Join(" ", words.Skip(2)));
 				return;
 		}
 		if(words.Length < 3 || !new[] { "click", "set", "collide", "enter", "exit" }.Contains(words[0]))
@@ -117,7 +125,7 @@ public static class Session
 		}
 	}
 
-	/// <summary>What the screen shows: panels, texts, widgets, and the cars and balls on the road.</summary>
+	/// <summary>What the screen shows: panels, texts, widgets, what is heard, the cameras, and the cars and balls on the road.</summary>
 	static void Screen()
 	{
 		foreach(GameObject o in Engine.Objects)
@@ -146,6 +154,22 @@ public static class Session
 			if(button != null && !button.interactable)
 			{
 				Console.WriteLine("  button " + name + ": disabled");
+			}
+			AudioSource audio = o.GetComponent<AudioSource>();
+			Camera camera = o.GetComponent<Camera>();
+			if(audio != null && audio.enabled)
+			{
+				Console.WriteLine("  audio " + name + ": " + (audio.isPlaying ? "playing" : "paused") + ", volume " + audio.volume.ToString(CultureInfo.InvariantCulture) + (audio.mute ? ", muted" : string.Empty));
+			}
+			if(camera != null && camera.enabled)
+			{
+				Canvas canvas = Engine.Objects.Select(c => c.GetComponent<Canvas>()).FirstOrDefault(c => c != null && c.worldCamera == camera);
+				string angle = " x angle " + o.transform.eulerAngles.x.ToString("F1", CultureInfo.InvariantCulture);
+				Console.WriteLine("  camera " + name + " " + o.transform.position + angle + (camera.projectionMatrix[0, 0] < 0f ? " mirrored" : string.Empty) + (canvas != null ? " canvas " + canvas.name : string.Empty));
+			}
+			if(o.GetComponent<PlayerTitle>() != null)
+			{
+				Console.WriteLine("  title car " + name + " " + o.transform.position);
 			}
 			if(o.tag == "Player" || o.tag == "Car" || o.tag == "Ball")
 			{

@@ -3,6 +3,7 @@
 // (Social), UI widgets and analytics. Sounds, screens and services show as log lines.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 
@@ -49,6 +50,13 @@ namespace UnityEngine
         public static void SetString(string key, string value) { values[key] = value; }
 
         public static void DeleteAll() { values.Clear(); }
+
+        /// <summary>The host: the value the device holds under the key replaced, kept as the kind already saved there, else a string.</summary>
+        public static void SetSaved(string key, string value)
+        {
+            values.TryGetValue(key, out object saved);
+            values[key] = saved is int ? int.Parse(value, CultureInfo.InvariantCulture) : saved is float ? float.Parse(value, CultureInfo.InvariantCulture) : (object)value;
+        }
     }
 
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }

@@ -27,8 +27,7 @@ public abstract class GameTest
 	/// <summary>The app launched anew, on what is saved now.</summary>
 	protected static void Restart()
 	{
-		AdsManager.isStarted = false;
-		Session.Start();
+		Do("relaunch");
 	}
 
 	protected string Log { get { return log.ToString(); } }

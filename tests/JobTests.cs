@@ -91,7 +91,7 @@ public class JobTests : GameTest
 		Assert.Equal("Coupe", GameData.GetCharacterSelected());
 		Assert.True(GameData.GetCarUnloked("Coupe"));
 		Assert.Equal(500, GameData.GetCash());
-		Assert.Equal("500", Text("textCurrentCash", "CarShop"));
+		Assert.Equal("500", Text("textCurrentCash"));
 		Assert.Contains("analytics: CarPurchased car=Coupe", Log);
 
 		Do("click CarShop ButtonPreviousCar");
@@ -107,7 +107,7 @@ public class JobTests : GameTest
 		Do("click Mountain UnlockScene");
 
 		Assert.True(GameData.GetLocationUnloked("Mountain"));
-		Assert.Equal(new[] { "500", "500" }, Scenes.locations.Select(l => Text("textCurrentCash", l)));
+		Assert.Equal("500", Text("textCurrentCash"));
 		Assert.Contains("analytics: LocationPurchased location=Mountain", Log);
 		Assert.True(Find("btnGoToScene", "Mountain").GetComponent<Button>().interactable);
 
@@ -125,7 +125,7 @@ public class JobTests : GameTest
 
 		Do("frames 2");
 		Assert.Equal(500, GameData.GetCash());
-		Assert.Equal("500", Text("textCurrentCash", "CarShop"));
+		Assert.Equal("500", Text("textCurrentCash"));
 		Assert.True(MusicSoundManager.instance.audioSource.isPlaying);
 		Assert.Contains("analytics: GetCashRewardedVideoPushed pushed=True", Log);
 	}
@@ -315,8 +315,7 @@ public class JobTests : GameTest
 	[Fact]
 	public void Rate_us_yes_maybe_and_no()
 	{
-		PlayerPrefs.SetString("FIRSTTIMEPLAYED", DateTime.Today.AddDays(-4).ToString());
-		Restart();
+		Do("saved FIRSTTIMEPLAYED " + DateTime.Today.AddDays(-4).ToString("yyyy-MM-dd"), "relaunch");
 		Run();
 		Do("click UIManager ButtonMaybeRateUs");
 		Assert.True(GameData.GetShowRateUsDialog());
