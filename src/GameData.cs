@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 
 /// <summary>
 /// Persists player progress and preferences in PlayerPrefs; each getter supplies the default used
@@ -146,27 +147,32 @@ public static class GameData
     {
         // Seeds the first-played date on first read, so this getter also writes to PlayerPrefs.
         if (string.IsNullOrEmpty(PlayerPrefs.GetString("FIRSTTIMEPLAYED", string.Empty)))
-            PlayerPrefs.SetString("FIRSTTIMEPLAYED", DateTime.Today.ToString());
-        // Dates are stored and parsed with the current culture's format, so a stored string must
-        // parse under the same culture.
-        DateTime firstTimePlayed = DateTime.Parse(PlayerPrefs.GetString("FIRSTTIMEPLAYED", DateTime.Today.ToString()));
+            PlayerPrefs.SetString("FIRSTTIMEPLAYED", DateTime.Today.ToString("s"));
+        // Dates are stored in the sortable form, which no culture changes; a date stored before in
+        // the current culture's format is still read in it.
+        DateTime firstTimePlayed = ParseDate(PlayerPrefs.GetString("FIRSTTIMEPLAYED", DateTime.Today.ToString("s")));
         return firstTimePlayed;
     }
     public static void SetFirstTimePlayed()
     {
-        PlayerPrefs.SetString("FIRSTTIMEPLAYED", DateTime.Today.ToString());
+        PlayerPrefs.SetString("FIRSTTIMEPLAYED", DateTime.Today.ToString("s"));
     }
     public static DateTime GetLastTimePlayed()
     {
         // With no saved value this reports one year before today, so any day comparison treats the
         // player as long absent.
-        DateTime lastTimePlayed = DateTime.Parse(PlayerPrefs.GetString("LASTTIMEPLAYED", DateTime.Today.AddYears(-1).ToString()));
+        DateTime lastTimePlayed = ParseDate(PlayerPrefs.GetString("LASTTIMEPLAYED", DateTime.Today.AddYears(-1).ToString("s")));
         return lastTimePlayed;
     }
     public static void SetLastTimePlayed()
     {
         // Stores Now with the time of day, while the first-played date stores Today at midnight.
-        PlayerPrefs.SetString("LASTTIMEPLAYED", DateTime.Now.ToString());
+        PlayerPrefs.SetString("LASTTIMEPLAYED", DateTime.Now.ToString("s"));
+    }
+    private static DateTime ParseDate(string date)
+    {
+        DateTime parsed;
+        return DateTime.TryParseExact(date, "s", CultureInfo.InvariantCulture, DateTimeStyles.None, out parsed) ? parsed : DateTime.Parse(date);
     }
     public static int GetNumPlaysToday()
     {

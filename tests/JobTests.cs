@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -25,6 +26,23 @@ public class JobTests : GameTest
 		Assert.Same(services, AdsInit.instance);
 		Assert.Single(Engine.Objects, o => o.name == "AdsInit");
 		Assert.Single(Engine.Objects, o => o.name == "MusicSoundManager");
+
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		try
+		{
+			PlayerPrefs.DeleteAll();
+			CultureInfo.CurrentCulture = new CultureInfo("th-TH");
+			Restart();
+			GameData.SetNumPlaysToday(2);
+			CultureInfo.CurrentCulture = new CultureInfo("en-US");
+			Restart();
+			Assert.Equal(1, NumPlaysData.instance.numDays);
+			Assert.Equal(2, NumPlaysData.instance.numPlays);
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
 	}
 
 	[Fact]
