@@ -51,13 +51,15 @@ public class FollowTarget : MonoBehaviour
 
 		Quaternion fromAngle = transform.rotation;   
 		float rotateSeconds = 1.0f;
-		Quaternion toAngle = Quaternion.Euler(transform.eulerAngles + new Vector3(numAnglesToRotate, 0,0));
+		Quaternion toAngle = Quaternion.Euler((tunnel ? cameraRotation : cameraRotationTunnel) + new Vector3(numAnglesToRotate, 0,0));
 
 		for(float t = 0f; t < 1.0f; t += Time.deltaTime/rotateSeconds){     //while you want to rotate
 			transform.rotation = Quaternion.Lerp(fromAngle, toAngle, t);
 			
 			yield return null;                                    
 		}
+
+		transform.rotation = toAngle;
 	}
 
 	IEnumerator ChangeCameraPosition(bool tunnel)
@@ -79,7 +81,8 @@ public class FollowTarget : MonoBehaviour
 		{
 			do
 			{
-				transform.position = new Vector3(transform.position.x, transform.position.y + yChangeStep, transform.position.z);
+				float y = tunnel ? Mathf.Max(transform.position.y + yChangeStep, yObjective) : Mathf.Min(transform.position.y + yChangeStep, yObjective);
+				transform.position = new Vector3(transform.position.x, y, transform.position.z);
 				yield return 0;
 			}while(!Mathf.Approximately(transform.position.y, yObjective));
 		}

@@ -279,6 +279,7 @@ public class JobTests : GameTest
 		Run();
 		Load("Mountain");
 		Transform camera = Camera.main.transform;
+		camera.position = new Vector3(0f, 6.05f, camera.position.z);
 		Do("enter Hatchback Tunnel", "frames 60");
 		Assert.Equal(4f, camera.position.y, 3);
 		Assert.Equal(33f, camera.eulerAngles.x, 1);
