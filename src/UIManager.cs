@@ -82,6 +82,10 @@ public class UIManager : MonoBehaviour {
 
 		GameController.instance.SetPaused (true);
 
+		// A countdown still running would unpause the game behind the pause menu.
+		StopCoroutine ("ResumeGame");
+		textResumeCooldown.text = string.Empty;
+
 		SoundManager.instance.PlayClipButton();
 
 		objPause.SetActive (true);
@@ -259,7 +263,7 @@ public class UIManager : MonoBehaviour {
 		float timer = 0.40f;
 
 		textCloseCallCombo.color = new Color (textCloseCallCombo.color.r, textCloseCallCombo.color.g, 
-											  textCloseCallCombo.color.b, 255);
+											  textCloseCallCombo.color.b, 1f);
 
 		transformCloseCallPoints.localPosition = new Vector3 (0, 0, 0);
 
@@ -272,7 +276,7 @@ public class UIManager : MonoBehaviour {
 			transformCloseCallPoints.localPosition = new Vector3 (0, transformCloseCallPoints.localPosition.y + 1, 0);
 
 			textCloseCallCombo.color = new Color (textCloseCallCombo.color.r, textCloseCallCombo.color.g,
-				textCloseCallCombo.color.b, textCloseCallCombo.color.a - 30);
+				textCloseCallCombo.color.b, textCloseCallCombo.color.a - 30f / 255f);
 
 			yield return 0;
 
@@ -281,7 +285,7 @@ public class UIManager : MonoBehaviour {
 		textCloseCallPoints.text = string.Empty;
 
 		textCloseCallCombo.color = new Color (textCloseCallCombo.color.r, textCloseCallCombo.color.g, 
-			textCloseCallCombo.color.b, 255);
+			textCloseCallCombo.color.b, 1f);
 
 		transformCloseCallPoints.localPosition = new Vector3 (0, 0, 0);
 

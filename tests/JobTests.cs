@@ -322,7 +322,10 @@ public class JobTests : GameTest
 
 		Do("click UIManager ButtonResumeClick", "frames 1");
 		Assert.Equal("3", Text("textResumeCooldown"));
-		Do("frames 80");
+		Do("click UIManager ButtonPauseClick", "frames 80");
+		Assert.Equal(GameController.GameState.Paused, GameController.instance.gameState);
+		Assert.Equal(string.Empty, Text("textResumeCooldown"));
+		Do("click UIManager ButtonResumeClick", "frames 80");
 		Assert.True(Player.position.z > z);
 
 		Do("click UIManager ButtonRestartClick", "frames 1");
