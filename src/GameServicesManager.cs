@@ -55,17 +55,18 @@ public static class GameServicesManager
 			{
 				GameData.SetGameServicesAuthenticate(true);
 			}
-		});
 
-		if(Settings.instance != null)
-		{
-			Settings.instance.SetGoogleAuthenticatedStatus();
-		}
+			if(Settings.instance != null)
+			{
+				Settings.instance.SetGoogleAuthenticatedStatus();
+			}
+		});
 	}
 
 	public static void SignOut()
 	{
 		GooglePlayGames.PlayGamesPlatform.Instance.SignOut();
+		GameData.SetGameServicesAuthenticate(false);
 
 		if(Settings.instance != null)
 		{

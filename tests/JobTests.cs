@@ -90,7 +90,9 @@ public class JobTests : GameTest
 		Assert.Equal("SIGN-OUT", Text("txtGoogleSignIn"));
 		Do("click Settings ButtonSignInClick");
 		Assert.Equal("SIGN-IN", Text("txtGoogleSignIn"));
-		Do("click Settings ButtonSignInClick", "click Settings ButtonAchievementsClick", "click Settings ButtonLeaderboardClick");
+		Restart();
+		Assert.False(Social.localUser.authenticated);
+		Do("click Settings ButtonSettingsClick", "click Settings ButtonSignInClick", "click Settings ButtonAchievementsClick", "click Settings ButtonLeaderboardClick");
 		Assert.Equal("SIGN-OUT", Text("txtGoogleSignIn"));
 		Assert.Contains("sign-in: achievements shown", Log);
 		Assert.Contains("sign-in: leaderboards shown", Log);
