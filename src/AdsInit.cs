@@ -39,7 +39,7 @@ public class AdsInit : MonoBehaviour
             {
                 // The flag is set first so the interstitial is shown only once per session.
                 adShowed = true;
-                GameData.ResetAdsCooldown();
+                ResetAdsCoolDown();
                 AdsManager.ShowInterstitialAd();
             }
         }

@@ -32,6 +32,7 @@ public class Ball : MonoBehaviour
 			BallGenerator.instance.ballIdsNoActive.Add(this.ballId);
 			this.fireEffect.SetActive(false);
 			this.gameObject.SetActive(false);
+			return;
 		}
 
 		if(this.imOnFire)

@@ -19,6 +19,7 @@ public class TakeScreenshot : MonoBehaviour
 				filename = screenshotPath + "screenshot" + screenshotCount + ".png";
 			} while ( File.Exists ( filename ) == true );
 
+			Directory.CreateDirectory ( screenshotPath );
 
 
 			Application.CaptureScreenshot(filename, 1);
