@@ -21,7 +21,7 @@ public class BallGenerator : MonoBehaviour
 		GameObject newBall;
 		for(int i = 0; i < this.numBalls; i++)
 		{
-			newBall = (GameObject)Instantiate(this.ballPrefab);
+			newBall = Instantiate(this.ballPrefab);
 			newBall.name = "Ball_" + i.ToString();
 			newBall.SetActive(false);
 			this.ballInstanceList.Add(newBall);

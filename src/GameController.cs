@@ -45,7 +45,7 @@ public class GameController : MonoBehaviour
 			}
 		}
 
-		GameObject playerCar = (GameObject)Instantiate(playerCarPrefab);
+		GameObject playerCar = Instantiate(playerCarPrefab);
 		playerCar.name = playerCarPrefab.name;
 		playerCar.SetActive(true);
 		this.playerTransform = playerCar.transform;
@@ -63,7 +63,7 @@ public class GameController : MonoBehaviour
 
 			for(int j = 0; j < commonLevel; j++)
 			{
-				newCar = (GameObject)Instantiate(this.obstacleCars[i]);
+				newCar = Instantiate(this.obstacleCars[i]);
 				newCar.name = "Car_" + this.carInstanceList.Count.ToString();
 				newCar.SetActive(false);
 				this.carIdsNoActive.Add(this.carInstanceList.Count);

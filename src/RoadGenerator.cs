@@ -37,7 +37,7 @@ public class RoadGenerator : MonoBehaviour
         {
             // Each prefab is instantiated once; a block id is both its index here and in
             // roadPrefabs.
-            newRoad = (GameObject)Instantiate(roadPrefabs[i]);
+            newRoad = Instantiate(roadPrefabs[i]);
             newRoad.name = "Road_" + i.ToString();
             newRoad.SetActive(false);
             roadInstanceList.Add(newRoad);
