@@ -150,8 +150,7 @@ public static class GameData
             PlayerPrefs.SetString("FIRSTTIMEPLAYED", DateTime.Today.ToString("s"));
         // Dates are stored in the sortable form, which no culture changes; a date stored before in
         // the current culture's format is still read in it.
-        DateTime firstTimePlayed = ParseDate(PlayerPrefs.GetString("FIRSTTIMEPLAYED", DateTime.Today.ToString("s")));
-        return firstTimePlayed;
+        return ParseDate(PlayerPrefs.GetString("FIRSTTIMEPLAYED", DateTime.Today.ToString("s")));
     }
     public static void SetFirstTimePlayed()
     {
@@ -161,8 +160,7 @@ public static class GameData
     {
         // With no saved value this reports one year before today, so any day comparison treats the
         // player as long absent.
-        DateTime lastTimePlayed = ParseDate(PlayerPrefs.GetString("LASTTIMEPLAYED", DateTime.Today.AddYears(-1).ToString("s")));
-        return lastTimePlayed;
+        return ParseDate(PlayerPrefs.GetString("LASTTIMEPLAYED", DateTime.Today.AddYears(-1).ToString("s")));
     }
     public static void SetLastTimePlayed()
     {
@@ -189,10 +187,9 @@ public static class GameData
     }
     public static CarControl.ControlType GetControlType()
     {
-        int valor = PlayerPrefs.GetInt("CONTROL_TYPE", 0);
         // The stored int is cast back unchecked, so reordering ControlType members changes what
         // old saves mean.
-        return (CarControl.ControlType)valor;
+        return (CarControl.ControlType)PlayerPrefs.GetInt("CONTROL_TYPE", 0);
     }
 
 
@@ -205,8 +202,7 @@ public static class GameData
     public static void SetLocationUnloked(string locationName)
     {
         // Unlocks can only be set, never cleared, through this class.
-        int value = 1;
-        PlayerPrefs.SetInt("LOCATION_" + locationName.ToUpperInvariant(), value);
+        PlayerPrefs.SetInt("LOCATION_" + locationName.ToUpperInvariant(), 1);
     }
     public static bool GetCarUnloked(string carName)
     {
@@ -215,8 +211,7 @@ public static class GameData
     }
     public static void SetCarUnloked(string carName)
     {
-        int value = 1;
-        PlayerPrefs.SetInt("CAR_" + carName.ToUpperInvariant(), value);
+        PlayerPrefs.SetInt("CAR_" + carName.ToUpperInvariant(), 1);
     }
 
     public static bool GetShowRateUsDialog()

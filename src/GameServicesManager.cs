@@ -76,15 +76,12 @@ public static class GameServicesManager
 
 	public static void ReportHighScore(float score)
 	{
-		int intScore = Mathf.RoundToInt(score);
-		ReportScore(intScore, leaderboard_high_score);
+		ReportScore(Mathf.RoundToInt(score), leaderboard_high_score);
 	}
 
 	public static void ReportMaxDistance(float distance)
 	{
-		distance = distance / 10f;
-		long intDistance = (long)distance;
-		ReportScore(intDistance, leaderboard_max_distance);
+		ReportScore((long)(distance / 10f), leaderboard_max_distance);
 	}
 
 	public static void ReportMaxOvertakes(int overtakes)

@@ -28,8 +28,7 @@ public class MusicSoundManager : MonoBehaviour
     void Start()
     {
         musicEnabled = GameData.GetMusic();
-        float musicVol = GameData.GetMusicVolume();
-        audioSource.volume = musicVol;
+        audioSource.volume = GameData.GetMusicVolume();
         if (!musicEnabled)
         {
             // Muting rather than skipping Play keeps the source playing, so re-enabling only needs

@@ -24,8 +24,7 @@ public class PlayerSoundManager : MonoBehaviour{
     void Start()
     {
         soundEnabled = GameData.GetSound();
-        float soundVol = GameData.GetSoundVolume();
-        audioSource.volume = soundVol;
+        audioSource.volume = GameData.GetSoundVolume();
         if (!soundEnabled)
         {
             audioSource.mute = true;

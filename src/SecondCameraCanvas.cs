@@ -19,9 +19,7 @@ public class SecondCameraCanvas : MonoBehaviour {
 	/// </summary>
 	public void SetRearMirroBorder() {
 
-		Camera canvasCamera = GameObject.FindGameObjectWithTag ("RearMirrorCamera").GetComponent<Camera>();
-
-		canvas.worldCamera = canvasCamera;
+		canvas.worldCamera = GameObject.FindGameObjectWithTag ("RearMirrorCamera").GetComponent<Camera>();
 
 	}
 }

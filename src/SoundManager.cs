@@ -33,8 +33,7 @@ public class SoundManager : MonoBehaviour
     {
         // The sound flag is read only at Start, so later setting changes are not seen here.
         soundEnabled = GameData.GetSound();
-        float soundVol = GameData.GetSoundVolume();
-        audioSource.volume = soundVol;
+        audioSource.volume = GameData.GetSoundVolume();
     }
 
     public void PlayClipButton()
