@@ -42,16 +42,9 @@ public class FollowTarget : MonoBehaviour
 
 	IEnumerator RotateMe(bool tunnel)
 	{
-		float numAnglesToRotate = cameraRotation.x - cameraRotationTunnel.x;
-
-		if(tunnel)
-		{
-			numAnglesToRotate *= -1f;
-		}
-
 		Quaternion fromAngle = transform.rotation;   
 		float rotateSeconds = 1.0f;
-		Quaternion toAngle = Quaternion.Euler((tunnel ? cameraRotation : cameraRotationTunnel) + new Vector3(numAnglesToRotate, 0,0));
+		Quaternion toAngle = Quaternion.Euler(tunnel ? cameraRotationTunnel : cameraRotation);
 
 		for(float t = 0f; t < 1.0f; t += Time.deltaTime/rotateSeconds){     //while you want to rotate
 			transform.rotation = Quaternion.Lerp(fromAngle, toAngle, t);
