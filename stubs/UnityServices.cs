@@ -71,11 +71,6 @@ namespace UnityEngine
         /// <summary>Writes a blank one-pixel PNG as the screenshot; there is no renderer.</summary>
         public static void CaptureScreenshot(string filename, int superSize)
         {
-            string folder = Path.GetDirectoryName(filename);
-            if (folder.Length > 0)
-            {
-                Directory.CreateDirectory(folder);
-            }
             File.WriteAllBytes(filename, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8/5+hHgAHggJ/PchI7wAAAABJRU5ErkJggg=="));
             Debug.Log("screenshot saved: " + filename);
         }
