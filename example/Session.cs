@@ -30,10 +30,6 @@ public static class Session
 		{
 			return;
 		}
-		int objects = words[0] == "click" || words[0] == "set" ? 1 : 2;
-		GameObject[] named = words.Skip(1).Take(objects).Select(Find).ToArray();
-		int unknown = Array.IndexOf(named, null);
-		string missing = unknown < 0 ? null : words[1 + unknown];
 		switch(words[0])
 		{
 			case "frames":
@@ -64,6 +60,10 @@ public static class Session
 				PlayerPrefs.SetSaved(words[1], string.Join(" ", words.Skip(2)));
 				return;
 		}
+		int objects = words[0] == "click" || words[0] == "set" ? 1 : 2;
+		GameObject[] named = words.Skip(1).Take(objects).Select(Find).ToArray();
+		int unknown = Array.IndexOf(named, null);
+		string missing = unknown < 0 ? null : words[1 + unknown];
 		if(words.Length < 3 || !new[] { "click", "set", "collide", "enter", "exit" }.Contains(words[0]))
 		{
 			Console.WriteLine("unknown action: " + line);
